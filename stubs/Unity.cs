@@ -43,7 +43,8 @@ namespace UnityEngine
             return Objects.FirstOrDefault(o => o.name == name);
         }
 
-        public static void Frame()
+        // 一帧：新脚本的 Start，时间前进，宿主交来的输入（按键、点击），Update，协程与补间
+        public static void Frame(Action input = null)
         {
             foreach (var b in Behaviours(true).Where(b => !b.started))
             {
@@ -55,6 +56,7 @@ namespace UnityEngine
             GameTime += Time.deltaTime;
             RealTime += FrameTime;
             FrameCount++;
+            input?.Invoke();
             foreach (var b in Behaviours(true).Where(b => b.started)) b.Send("Update");
             foreach (var r in routines.ToArray()) r.Step();
             routines.RemoveAll(r => r.Done);
@@ -70,8 +72,7 @@ namespace UnityEngine
 
         public static void PressKey(KeyCode key)
         {
-            KeyDown = key;
-            Frame();
+            Frame(() => KeyDown = key);
         }
 
         internal static void Run(IEnumerator routine, MonoBehaviour owner)
