@@ -67,17 +67,12 @@ public static class Host
         pm.CT_R = 1;
         pm.CTM = 2;
         pm.LVLUPRewardShow = New("LVLUPRewardShow", null, false);
-        pm.LVLUPRewardATK = New("LVLUPRewardATK", pm.LVLUPRewardShow);
-        pm.LVLUPRewardCT = New("LVLUPRewardCT", pm.LVLUPRewardShow);
-        pm.LVLUPRewardCTM = New("LVLUPRewardCTM", pm.LVLUPRewardShow);
-        pm.LVLUPRewardATKR = New("LVLUPRewardATKR", pm.LVLUPRewardShow);
-        pm.LVLUPRewardCTR = New("LVLUPRewardCTR", pm.LVLUPRewardShow);
         pm.GiftRewardShow = New("GiftRewardShow", null, false);
-        pm.GiftRewardATK = New("GiftRewardATK", pm.GiftRewardShow);
-        pm.GiftRewardCT = New("GiftRewardCT", pm.GiftRewardShow);
-        pm.GiftRewardCTM = New("GiftRewardCTM", pm.GiftRewardShow);
-        pm.GiftRewardATKR = New("GiftRewardATKR", pm.GiftRewardShow);
-        pm.GiftRewardCTR = New("GiftRewardCTR", pm.GiftRewardShow);
+        foreach (var reward in new[] { "ATK", "CT", "CTM", "ATKR", "CTR" })
+        {
+            SetMember(pm, "LVLUPReward" + reward, New("LVLUPReward" + reward, pm.LVLUPRewardShow));
+            SetMember(pm, "GiftReward" + reward, New("GiftReward" + reward, pm.GiftRewardShow));
+        }
         Button("ATKButton", pm.AddLVPtoATK);
         Button("CTButton", pm.AddLVPtoCT);
         Button("CTMButton", pm.AddLVPtoCTM);
