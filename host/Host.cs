@@ -2,6 +2,7 @@
 // and sound), registers it as scene 0 and loads it, then takes the host's events from standard input, one a line.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -39,7 +40,7 @@ public static class Host
         var manager = New("GameManager");
         var gameManager = manager.AddComponent<GameManager>();
         var counter = manager.AddComponent<NumberCount>();
-        counter.EnCount = new System.Collections.Generic.List<string>();
+        counter.EnCount = new List<string>();
         typeof(NumberCount).GetMethod("SetEnCountList", Members).Invoke(counter, null); // 右键菜单 设置英文计数
         New("Stats").AddComponent<Text>().gameObject.AddComponent<TestShowText>();
         New("TimeAndDate").AddComponent<TimeAndDateManager>();

@@ -14,7 +14,7 @@ namespace UnityEngine
     #region 宿主部分：场景、帧循环与宿主交给引擎的事件
     public static class Engine
     {
-        public const float FrameTime = 1f / 64; // 二进制下精确，游戏时间可以整秒相加
+        const float FrameTime = 1f / 64; // 二进制下精确，游戏时间可以整秒相加
         public static readonly List<GameObject> Objects = new List<GameObject>();
         public static bool Quit;
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
