@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using UnityEngine.VFX;
 using Xunit;
@@ -287,8 +286,11 @@ public class JobTests
         Assert.Equal("180s", Get<Text>("GiftCDText").text);
         Assert.False(Active("AdsImage"));
 
-        Advertisement.Show("Rewarded_Android", Get<GiftManager>("Gift")); // 同一倒计时里广告又一次播完
+        Do("send Gift ShowAd"); // 同一倒计时里广告又一次播完，再按一次时广告还没载入
         Assert.Equal(1, Manager.GiftTimes);
+        Assert.Equal(2, Time.timeScale);
+        Assert.Contains("NOT_READY", Output(() => Do("send Gift ShowAd")));
+        Assert.Equal(2, Time.timeScale);
         Do("send GameManager SetGameTimeSpeedDown");
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(0, Get<Animator>("Player").Floats["RunSprint"]);

@@ -19,6 +19,7 @@ public class GiftManager : MonoBehaviour, IUnityAdsLoadListener, IUnityAdsShowLi
     string _adUnitId;
 
     bool GiftRewardOnce;
+    float TimeScaleBeforeAd;
 
     void Awake()
     {
@@ -58,6 +59,7 @@ public class GiftManager : MonoBehaviour, IUnityAdsLoadListener, IUnityAdsShowLi
     // Implement a method to execute when the user clicks the button:
     public void ShowAd()
     {
+        TimeScaleBeforeAd = Time.timeScale;
         Time.timeScale = 0;
         Advertisement.Show(_adUnitId, this);
     }
@@ -73,6 +75,10 @@ public class GiftManager : MonoBehaviour, IUnityAdsLoadListener, IUnityAdsShowLi
             // Load another ad:
             Advertisement.Load(_adUnitId, this);
         }
+        else
+        {
+            Time.timeScale = TimeScaleBeforeAd;
+        }
     }
 
     // Implement Load and Show Listener error callbacks:
@@ -84,6 +90,7 @@ public class GiftManager : MonoBehaviour, IUnityAdsLoadListener, IUnityAdsShowLi
     public void OnUnityAdsShowFailure(string adUnitId, UnityAdsShowError error, string message)
     {
         Debug.Log($"Error showing Ad Unit {adUnitId}: {error.ToString()} - {message}");
+        Time.timeScale = TimeScaleBeforeAd;
     }
 
     public void OnUnityAdsShowStart(string adUnitId) { }
