@@ -21,12 +21,10 @@ public class NumberCount : MonoBehaviour
     {
         if (strFloat.Contains("E"))//  strFloat是从float类型转为string类型后存在科学计数法的数值  
         {
-            decimal decimalValue = new decimal(0, 0, 0, false, 1);
-
             //解析float转string后是科学计数法格式的数值 主要看后面的数字 如4.329312E-11 得到的decimal数值为0.000000000043293  
 
             //解析4.5675E+11 得到的decimal数值为 456750000000  
-            decimalValue = decimal.Parse(strFloat, NumberStyles.Float);
+            decimal decimalValue = decimal.Parse(strFloat, NumberStyles.Float);
             return decimalValue.ToString();
         }
         return strFloat;
@@ -74,13 +72,11 @@ public class NumberCount : MonoBehaviour
         string NewStr = ChangeFloatToNormalByRemoveComma(OriFloat);
         if (NewStr.Length > 3)
         {
-            int OriStr = NewStr.Length % 3 ==0 ? 3 : NewStr.Length % 3;
-            string Str1 =  DecimalLength != 0 ? NewStr.Substring(0, OriStr) + "." + NewStr.Substring(OriStr, DecimalLength) : NewStr.Substring(0, OriStr);
-            int Ori2 = NewStr.Length / 3 ;
-            int Ori3 = NewStr.Length % 3 == 0 ? Ori2 -2 :Ori2 -1;
-            string Ori4 = EnCount[Ori3];
-            string T = Str1 + Ori4;
-            return T;
+            int HeadLength = NewStr.Length % 3 ==0 ? 3 : NewStr.Length % 3;
+            string HeadStr =  DecimalLength != 0 ? NewStr.Substring(0, HeadLength) + "." + NewStr.Substring(HeadLength, DecimalLength) : NewStr.Substring(0, HeadLength);
+            int GroupCount = NewStr.Length / 3 ;
+            int UnitIndex = NewStr.Length % 3 == 0 ? GroupCount -2 :GroupCount -1;
+            return HeadStr + EnCount[UnitIndex];
         }
 
         return OriFloat.ToString();
