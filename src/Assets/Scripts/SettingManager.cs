@@ -19,22 +19,22 @@ public class SettingManager : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (SettingUI.activeSelf != false)
+            if (SettingUI.activeSelf)
             {
                 SettingUI.SetActive(false);
                 SettingPanelUI.SetActive(true);
             }
-            else if (SettingPanelUI.activeSelf != false)
+            else if (SettingPanelUI.activeSelf)
             {
                 SettingPanelUI.SetActive(false);
                 QuitPanelUI.SetActive(true);
             }
-            else if (HelpPanelUI.activeSelf != false)
+            else if (HelpPanelUI.activeSelf)
             {
                 SettingPanelUI.SetActive(true);
                 HelpPanelUI.SetActive(false);
             }
-            else if (QuitPanelUI.activeSelf != false)
+            else if (QuitPanelUI.activeSelf)
             {
                 SettingPanelUI.SetActive(true);
                 QuitPanelUI.SetActive(false);
